@@ -8,6 +8,15 @@ using Aspose.BarCode.BarCodeRecognition;
 
 namespace InvoiceUploader
 {
+    public delegate void logDelegate(string s);
+
+    internal enum StatusCodes
+    {
+        Success,
+        Failed,
+        AskForInv
+    }
+
     public class Uploader
     {
         private readonly logDelegate _logger;
@@ -237,7 +246,7 @@ namespace InvoiceUploader
                 var theBytes = memoryStream.ToArray();
                 var base64 = Convert.ToBase64String(theBytes);
                 image.Dispose();
-                var srv = new com.lormeno.srv.Service1();
+                var srv = new com.epartconnection.srv.Service1();
 
                 // The date is sent back in the same MMddyy form it was read in.
                 var response = srv.AcceptPictureForInvoiceWithDateSigned(base64, EvreroId, InvoiceNumber, Date.ToString("MMddyy"), 1);
@@ -252,6 +261,7 @@ namespace InvoiceUploader
                 else
                 {
                     _logger.Invoke("server web service rejected scan: " + response);
+                    ErrorMessage = response;
                     StatusCode = StatusCodes.Failed;
                 }
             }
