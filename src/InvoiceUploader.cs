@@ -133,11 +133,13 @@ namespace InvoiceUploader
             {
                 try
                 {
-                    // A row with an empty cell, such as the grid's blank new-entry row, throws
-                    // here and is skipped by the empty catch.
+                    // A row with an empty cell is skipped: the grid's blank new-entry row throws
+                    // here and is caught by the empty catch, and a cell left empty in a filled row
+                    // holds DBNull, which reads as "".
                     var name = epar.Cells[0].Value.ToString();
                     var id = epar.Cells[1].Value.ToString();
-                    es.Add(new EvreroStore(name, id));
+                    if (name.Length > 0 && id.Length > 0)
+                        es.Add(new EvreroStore(name, id));
                 }
                 catch
                 {

@@ -52,11 +52,20 @@ namespace InvoiceUploader.Tests
         public static string Stored(string storeId, string name) => Path.Combine(Folder, storeId, name);
     }
 
+    /// <summary>Folders of this test run; the run before's are removed first.</summary>
     internal static class Temp
     {
+        private static readonly string Root = Path.Combine(Path.GetTempPath(), "invoice-uploader-tests");
+
+        static Temp()
+        {
+            if (Directory.Exists(Root))
+                Directory.Delete(Root, true);
+        }
+
         public static string NewFolder()
         {
-            var path = Path.Combine(Path.GetTempPath(), "iu-tests-" + Guid.NewGuid().ToString("N"));
+            var path = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             return path;
         }
@@ -111,17 +120,16 @@ namespace InvoiceUploader.Tests
             return timer;
         }
 
-        /// <summary>Every line the status log has shown while the pump ran.</summary>
-        public static HashSet<string> Watch(Form1 form, out Func<HashSet<string>> update)
+        /// <summary>Gives every line that the status log has shown so far, each time it is called.</summary>
+        public static Func<HashSet<string>> Watch(Form1 form)
         {
             var seen = new HashSet<string>();
             var log = Find<TextBox>(form, "TextBox1");
-            update = () =>
+            return () =>
             {
                 seen.UnionWith(log.Text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries));
                 return seen;
             };
-            return seen;
         }
     }
 
