@@ -207,7 +207,7 @@ namespace InvoiceUploader
             tableLayoutPanel1.RowCount = 3;
             tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
             tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
-            tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 8F));
+            tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle());
             tableLayoutPanel1.Size = new System.Drawing.Size(292, 266);
             tableLayoutPanel1.TabIndex = 0;
             //
@@ -234,6 +234,7 @@ namespace InvoiceUploader
             //
             // FormSaveButton
             //
+            FormSaveButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             FormSaveButton.Location = new System.Drawing.Point(84, 3);
             FormSaveButton.Name = "FormSaveButton";
             FormSaveButton.Size = new System.Drawing.Size(75, 23);

@@ -91,6 +91,7 @@ namespace InvoiceUploader
             DelOnSuc = new CheckBox();
             imagePath = new TextBox();
             SuspendLayout();
+            FormOkButton.DialogResult = DialogResult.OK;
             FormOkButton.Location = new Point(200, 221);
             FormOkButton.Name = "FormOkButton";
             FormOkButton.Size = new Size(75, 23);

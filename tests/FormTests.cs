@@ -64,6 +64,7 @@ namespace InvoiceUploader.Tests
                 setup.Show();
                 Ui.Find<CheckBox>(setup, "DelOnSuc").Checked = false;
                 Ui.Find<Button>(setup, "FormOkButton").PerformClick();
+                Assert.Equal(DialogResult.OK, setup.DialogResult); // ends ShowDialog so that Mono gives the main window back
                 Assert.Equal("True", Get("Monitor"));
                 Assert.Equal("False", Get("DeleteOnSuccess"));
                 Assert.Equal("elsewhere", Get("ArchivePath"));
@@ -93,7 +94,10 @@ namespace InvoiceUploader.Tests
             using (var dialog = Open(out var rows))
             {
                 Assert.Equal(new object[] { "Main", "S1" }, rows.Rows[0].ItemArray);
-                Ui.Find<Button>(dialog, "FormSaveButton").PerformClick();
+                var save = Ui.Find<Button>(dialog, "FormSaveButton");
+                Assert.True(save.Parent.Height >= save.Height, "Save and Cancel are squeezed out of sight");
+                save.PerformClick();
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
                 Assert.Equal("Main=S1+NorthSide=N7+", Get("EvreroStores"));
             }
         }
