@@ -384,12 +384,6 @@ namespace InvoiceUploader
 
         private void AddFilesToQueue(string path)
         {
-            // The timer is restarted on every accepted file, so the tick fires 30 seconds after
-            // the last file arrives, not the first.
-            doneTimer.Enabled = false;
-            doneTimer.Interval = milliSecondsToWait;
-            doneTimer.Enabled = true;
-
             string[] extensions = new[] { ".jpg", ".gif", ".tif", ".tiff", ".bmp", ".png" };
 
             foreach (string ext in extensions)
@@ -397,6 +391,12 @@ namespace InvoiceUploader
                 // The comparison ignores case, so ".JPG" and ".jpg" both match.
                 if (Path.GetExtension(path).ToUpper() == ext.ToUpper())
                 {
+                    // The timer is restarted on every accepted file, so the tick fires 30 seconds
+                    // after the last file arrives, not the first.
+                    doneTimer.Enabled = false;
+                    doneTimer.Interval = milliSecondsToWait;
+                    doneTimer.Enabled = true;
+
                     string filename = Path.GetFileName(path);
                     lock (monitor_lock)
                     {
@@ -459,7 +459,18 @@ namespace InvoiceUploader
                         {
                             Status("Looking at " + upldr.FileName);
 
-                            var img = Image.FromFile(upldr.Path);
+                            Image img;
+                            try
+                            {
+                                img = Image.FromFile(upldr.Path);
+                            }
+                            catch (Exception ex)
+                            {
+                                // A file that is not a readable image is reported, and the rest
+                                // of the run goes on.
+                                Log("File " + upldr.FileName + " Failed: " + ex.Message);
+                                continue;
+                            }
 
                             Log(SaveImageAsDialog(img, upldr));
 
@@ -729,16 +740,18 @@ namespace InvoiceUploader
 
         private string SaveImageAsDialog(Image img, Uploader upldr)
         {
-            var savedlg = new SaveInvoice(img, upldr);
-            savedlg.ShowDialog();
-            if (savedlg.DialogResult == DialogResult.OK)
+            using (var savedlg = new SaveInvoice(img, upldr))
             {
-                lock (completedFilesQueue)
+                savedlg.ShowDialog();
+                if (savedlg.DialogResult == DialogResult.OK)
                 {
-                    completedFilesQueue.Enqueue(upldr);
+                    lock (completedFilesQueue)
+                    {
+                        completedFilesQueue.Enqueue(upldr);
+                    }
                 }
+                return savedlg.messageBack;
             }
-            return savedlg.messageBack;
         }
 
         private void SetupButton_Click(object sender, EventArgs e)
@@ -754,7 +767,8 @@ namespace InvoiceUploader
         private void UploadFilesButton_Click(object sender, EventArgs e)
         {
             // The button stays disabled until a timer tick finds no queued files and no busy
-            // workers.
+            // workers. With no image queued and no run going, no tick is due, so it comes back
+            // at once.
             UploadFilesButton.Enabled = false;
             if (Directory.Exists(ApplicationSettings.Path))
             {
@@ -763,6 +777,7 @@ namespace InvoiceUploader
                     AddFilesToQueue(file);
                 }
             }
+            UploadFilesButton.Enabled = !doneTimer.Enabled;
         }
     }
 
@@ -788,20 +803,22 @@ namespace InvoiceUploader
         /// </summary>
         public static string get(string item, string defaultValue)
         {
-            var regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(appKey);
-            if (regKey != null)
+            using (var regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(appKey))
             {
-                var res = (string)regKey.GetValue(item);
-                if (res != null)
-                    return res;
+                if (regKey != null)
+                {
+                    var res = (string)regKey.GetValue(item);
+                    if (res != null)
+                        return res;
+                }
             }
             return defaultValue;
         }
 
         public static void set(string item, string value)
         {
-            var regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(appKey);
-            regKey.SetValue(item, value);
+            using (var regKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(appKey))
+                regKey.SetValue(item, value);
         }
     }
 

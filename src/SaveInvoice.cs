@@ -101,25 +101,34 @@ namespace InvoiceUploader
 			bool success = true;
 			this.upldr.InvoiceNumber = this.InvoiceNumber.Text;
 			this.upldr.Date = this.dateTimePicker1.Value;
-			if (this.InvoiceRadioButton.Checked)
+			try
 			{
-				string sr = srv.AcceptPictureForInvoiceWithDateSigned(encoded, parts[1],
-					this.upldr.InvoiceNumber, this.upldr.Date.ToString("MMddyy"), 1);
-				this.upldr.ErrorMessage = sr;
-				// Case-insensitive substring test: any reply containing "success" counts.
-				if (sr.ToLower().Contains("success"))
-					this.DialogResult = DialogResult.OK;
+				if (this.InvoiceRadioButton.Checked)
+				{
+					string sr = srv.AcceptPictureForInvoiceWithDateSigned(encoded, parts[1],
+						this.upldr.InvoiceNumber, this.upldr.Date.ToString("MMddyy"), 1);
+					this.upldr.ErrorMessage = sr;
+					// Case-insensitive substring test: any reply containing "success" counts.
+					if (sr.ToLower().Contains("success"))
+						this.DialogResult = DialogResult.OK;
+					else
+						success = false;
+				}
 				else
-					success = false;
+				{
+					string sr = srv.AcceptPictureForCheck(encoded, parts[1], this.CustNoTextBox.Text, this.dateTimePicker1.Value);
+					this.upldr.ErrorMessage = sr;
+					if (sr.ToLower().Contains("success"))
+						this.DialogResult = DialogResult.OK;
+					else
+						success = false;
+				}
 			}
-			else
+			catch (Exception ex)
 			{
-				string sr = srv.AcceptPictureForCheck(encoded, parts[1], this.CustNoTextBox.Text, this.dateTimePicker1.Value);
-				this.upldr.ErrorMessage = sr;
-				if (sr.ToLower().Contains("success"))
-					this.DialogResult = DialogResult.OK;
-				else
-					success = false;
+				// A service that cannot be reached fails the file like a refusal.
+				this.upldr.ErrorMessage = ex.Message;
+				success = false;
 			}
 			// Callers read messageBack after the form hides.
 			if (success)
@@ -131,8 +140,8 @@ namespace InvoiceUploader
 
 		/// <summary>
 		/// Scales by width when the target is taller than wide, otherwise by height, and both
-		/// orientations use the same rule. For 1000x2000 into 800x315: 315/2000 = 0.1575, giving
-		/// 157x315.
+		/// orientations use the same rule, except that a landscape image too wide for the target
+		/// is scaled by width. For 1000x2000 into 800x315: 315/2000 = 0.1575, giving 157x315.
 		/// </summary>
 		private Size GenerateImageDimensions(int currW, int currH, int destW, int destH)
 		{
@@ -155,7 +164,7 @@ namespace InvoiceUploader
 					if (destH > destW)
 						scaleFactor = (double)destW / currW;
 					else
-						scaleFactor = (double)destH / currH;
+						scaleFactor = Math.Min((double)destH / currH, (double)destW / currW);
 					break;
 			}
 			return new Size((int)(currW * scaleFactor), (int)(currH * scaleFactor));

@@ -74,9 +74,13 @@ namespace InvoiceUploader
                     anyProcessed = true;
                 }
             }
+            else
+            {
+                ErrorMessage = "File not found";
+                StatusCode = StatusCodes.Failed;
+            }
 
-            // Only successful uploads are queued; a missing file leaves the status at Success from
-            // the constructor and is queued too.
+            // Only successful uploads are queued; a missing file fails and is reported.
             if (StatusCode == StatusCodes.Success)
             {
                 lock (completedFiles)

@@ -135,6 +135,8 @@ namespace InvoiceUploader.Tests
             var good = Scans.Write(Path.Combine(ScanFolder, "good.jpg"), "1234+INV100+2+1+121526+");
             var refused = Scans.Write(Path.Combine(ScanFolder, "refused.png"), "BLOCKED+INV9+4+1+121526+");
             var blank = Scans.Write(Path.Combine(ScanFolder, "blank.png"), null);
+            var broken = Path.Combine(ScanFolder, "broken.png");
+            File.WriteAllText(broken, "not an image");
             var notes = Path.Combine(ScanFolder, "notes.txt");
             File.WriteAllText(notes, "not a scan");
             var archived = Path.Combine(ArchiveFolder, "2026", "12", "15", "INV100.jpg");
@@ -162,6 +164,7 @@ namespace InvoiceUploader.Tests
                 Assert.Contains(seen(), l => l.EndsWith(":File good.jpg Saved."));
                 Assert.Contains(seen(), l => l.Contains(":File refused.png Failed: Refused: "));
                 Assert.Contains(seen(), l => l.EndsWith(":File blank.png/MAN1"));
+                Assert.Contains(seen(), l => l.Contains(":File broken.png Failed: "));
                 Assert.DoesNotContain(seen(), l => l.Contains("notes.txt"));
             }
 
@@ -171,6 +174,7 @@ namespace InvoiceUploader.Tests
             Assert.False(File.Exists(good));
             Assert.False(File.Exists(blank));
             Assert.True(File.Exists(refused));
+            Assert.True(File.Exists(broken));
             Assert.True(File.Exists(notes));
         }
 
@@ -223,6 +227,22 @@ namespace InvoiceUploader.Tests
                 Ui.Find<Button>(refused, "FormSaveButton").PerformClick();
                 Assert.NotEqual(DialogResult.OK, refused.DialogResult);
                 Assert.StartsWith("File tall.png Failed: Refused: ", refused.messageBack);
+
+                const string url = "InvoiceUploader_com_epartconnection_srv_Service1";
+                var service = Properties.Settings.Default[url];
+                Properties.Settings.Default[url] = "http://127.0.0.1:1/Service1.asmx"; // nothing listens there
+                try
+                {
+                    var unreachable = Open(out stores);
+                    Ui.Find<TextBox>(unreachable, "InvoiceNumber").Text = "INV9";
+                    Ui.Find<Button>(unreachable, "FormSaveButton").PerformClick();
+                    Assert.NotEqual(DialogResult.OK, unreachable.DialogResult);
+                    Assert.StartsWith("File tall.png Failed: ", unreachable.messageBack);
+                }
+                finally
+                {
+                    Properties.Settings.Default[url] = service;
+                }
 
                 var cancel = Open(out stores);
                 Ui.Find<Button>(cancel, "FormCancelButton").PerformClick();
