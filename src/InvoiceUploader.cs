@@ -103,7 +103,7 @@ namespace InvoiceUploader
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        private readonly Setttings settings;
+        private readonly Settings settings;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
@@ -117,7 +117,7 @@ namespace InvoiceUploader
             // Required for Windows Form Designer support
             //
             InitializeComponent();
-            settings = new Setttings();
+            settings = new Settings();
             LoadData();
         }
 
@@ -295,7 +295,7 @@ namespace InvoiceUploader
         /// </summary>
         private System.ComponentModel.IContainer components;
 
-        private readonly Setttings ApplicationSettings;
+        private readonly Settings ApplicationSettings;
         private readonly int milliSecondsToWait = 30000;
         private readonly Setup setup = new Setup();
         private readonly int threadCount = 3;
@@ -318,7 +318,7 @@ namespace InvoiceUploader
         public Form1()
         {
             InitializeComponent();
-            ApplicationSettings = new Setttings();
+            ApplicationSettings = new Settings();
         }
 
         /// <summary>
@@ -822,7 +822,7 @@ namespace InvoiceUploader
         }
     }
 
-    internal class Setttings
+    internal class Settings
     {
         private const string archivePath = "ArchivePath";
         private const string DeleteOnSuccessx = "DeleteOnSuccess";

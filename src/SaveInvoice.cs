@@ -24,7 +24,7 @@ namespace InvoiceUploader
 			this.img = img;
 			this.upldr = upldr;
 			this.EvreroIders.Items.Clear();
-			Setttings settings = new Setttings();
+			Settings settings = new Settings();
 			foreach (EvreroStore store in settings.EvreroStores)
 			{
 				// The save handler reads the id back as the second space-separated token of this

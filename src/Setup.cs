@@ -218,7 +218,7 @@ namespace InvoiceUploader
         /// </summary>
         private void Save()
         {
-            Setttings st = new Setttings();
+            Settings st = new Settings();
             st.Path = this.imagePath.Text;
             st.ArchivePath = this.archivePath.Text;
             // checkBox2 is the "Monitor" box.
@@ -229,7 +229,7 @@ namespace InvoiceUploader
 
         private void Setup_Load(object sender, EventArgs e)
         {
-            Setttings st = new Setttings();
+            Settings st = new Settings();
             this.imagePath.Text = st.Path;
             this.archivePath.Text = st.ArchivePath;
             this.checkBox2.Checked = st.MonitorFolder;

@@ -105,7 +105,7 @@ namespace InvoiceUploader.Tests
         [Fact]
         public void The_stored_store_list_drops_spaces_and_parts_without_an_id()
         {
-            var settings = new Setttings();
+            var settings = new Settings();
             settings.EvreroStores = new[] { new EvreroStore("North Side", "N 7") };
             Assert.Equal("NorthSide=N7+", Get("EvreroStores"));
 
