@@ -825,9 +825,9 @@ namespace InvoiceUploader
     internal class Settings
     {
         private const string archivePath = "ArchivePath";
-        private const string DeleteOnSuccessx = "DeleteOnSuccess";
+        private const string deleteOnSuccess = "DeleteOnSuccess";
         private const string directoryPath = "Path";
-        private const string Monitor = "Monitor";
+        private const string monitor = "Monitor";
         private const string storeKey = "EvreroStores";
 
         public string ArchivePath
@@ -849,11 +849,11 @@ namespace InvoiceUploader
             {
                 // A missing value reads as true, and any stored text other than "True" reads as
                 // false.
-                return Reg.get(DeleteOnSuccessx, "True") == "True";
+                return Reg.get(deleteOnSuccess, "True") == "True";
             }
             set
             {
-                Reg.set(DeleteOnSuccessx, value ? "True" : "False");
+                Reg.set(deleteOnSuccess, value ? "True" : "False");
             }
         }
 
@@ -873,11 +873,11 @@ namespace InvoiceUploader
         {
             get
             {
-                return Reg.get(Monitor, "True") == "True";
+                return Reg.get(monitor, "True") == "True";
             }
             set
             {
-                Reg.set(Monitor, value ? "True" : "False");
+                Reg.set(monitor, value ? "True" : "False");
             }
         }
 
