@@ -129,15 +129,15 @@ namespace InvoiceUploader
         private void FormSaveButton_Click(object sender, System.EventArgs e)
         {
             var es = new List<EvreroStore>();
-            foreach (System.Windows.Forms.DataGridViewRow epar in dataGridView1.Rows)
+            foreach (System.Windows.Forms.DataGridViewRow row in dataGridView1.Rows)
             {
                 try
                 {
                     // A row with an empty cell is skipped: the grid's blank new-entry row throws
                     // here and is caught by the empty catch, and a cell left empty in a filled row
                     // holds DBNull, which reads as "".
-                    var name = epar.Cells[0].Value.ToString();
-                    var id = epar.Cells[1].Value.ToString();
+                    var name = row.Cells[0].Value.ToString();
+                    var id = row.Cells[1].Value.ToString();
                     if (name.Length > 0 && id.Length > 0)
                         es.Add(new EvreroStore(name, id));
                 }

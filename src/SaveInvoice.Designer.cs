@@ -40,7 +40,7 @@ namespace InvoiceUploader
 			this.InvoiceNumber = new TextBox();
 			this.pictureBox1 = new PictureBox();
 			this.label2 = new Label();
-			this.EvreroIders = new ComboBox();
+			this.EvreroIdComboBox = new ComboBox();
 			this.label3 = new Label();
 			this.tableLayoutPanel1 = new TableLayoutPanel();
 			this.saveAsCheck = new TableLayoutPanel();
@@ -82,14 +82,14 @@ namespace InvoiceUploader
 			this.label2.TabIndex = 5;
 			this.label2.Text = "Invoice Number:";
 			// 
-			// EvreroIders
+			// EvreroIdComboBox
 			// 
-			this.EvreroIders.DropDownStyle = ComboBoxStyle.DropDownList;
-			this.EvreroIders.FormattingEnabled = true;
-			this.EvreroIders.Location = new Point(117, 55);
-			this.EvreroIders.Name = "EvreroIders";
-			this.EvreroIders.Size = new Size(95, 21);
-			this.EvreroIders.TabIndex = 6;
+			this.EvreroIdComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+			this.EvreroIdComboBox.FormattingEnabled = true;
+			this.EvreroIdComboBox.Location = new Point(117, 55);
+			this.EvreroIdComboBox.Name = "EvreroIdComboBox";
+			this.EvreroIdComboBox.Size = new Size(95, 21);
+			this.EvreroIdComboBox.TabIndex = 6;
 			// 
 			// label3
 			// 
@@ -135,7 +135,7 @@ namespace InvoiceUploader
 			this.saveAsCheck.Controls.Add(this.CustNoTextBox, 2, 0);
 			this.saveAsCheck.Controls.Add(this.dateTimePicker1, 4, 0);
 			this.saveAsCheck.Controls.Add(this.label3, 0, 2);
-			this.saveAsCheck.Controls.Add(this.EvreroIders, 1, 2);
+			this.saveAsCheck.Controls.Add(this.EvreroIdComboBox, 1, 2);
 			this.saveAsCheck.Controls.Add(this.FormSaveButton, 5, 2);
 			this.saveAsCheck.Controls.Add(this.FormCancelButton, 6, 2);
 			this.saveAsCheck.Dock = DockStyle.Fill;
@@ -240,7 +240,7 @@ namespace InvoiceUploader
 			this.Name = "SaveInvoice";
 			this.Text = "Which Invoice Did You Scan?";
 			this.WindowState = FormWindowState.Maximized;
-			this.Load += new EventHandler(this.Form1_Load);
+			this.Load += new EventHandler(this.SaveInvoice_Load);
 			((ISupportInitialize)(this.pictureBox1)).EndInit();
 			this.tableLayoutPanel1.ResumeLayout(false);
 			this.saveAsCheck.ResumeLayout(false);
@@ -255,7 +255,7 @@ namespace InvoiceUploader
 		private TextBox InvoiceNumber;
 		private PictureBox pictureBox1;
 		private Label label2;
-		private ComboBox EvreroIders;
+		private ComboBox EvreroIdComboBox;
 		private Label label3;
 		private TableLayoutPanel tableLayoutPanel1;
 		private TableLayoutPanel saveAsCheck;

@@ -23,17 +23,17 @@ namespace InvoiceUploader
 			this.InitializeComponent();
 			this.img = img;
 			this.upldr = upldr;
-			this.EvreroIders.Items.Clear();
+			this.EvreroIdComboBox.Items.Clear();
 			Settings settings = new Settings();
 			foreach (EvreroStore store in settings.EvreroStores)
 			{
 				// The save handler reads the id back as the second space-separated token of this
 				// text, so this format and that Split must change together.
-				this.EvreroIders.Items.Add(store.StoreName + " " + store.EvreroId);
+				this.EvreroIdComboBox.Items.Add(store.StoreName + " " + store.EvreroId);
 			}
 			// Requires at least one store in settings, because selecting index 0 of an empty list
 			// throws.
-			this.EvreroIders.SelectedIndex = 0;
+			this.EvreroIdComboBox.SelectedIndex = 0;
 			this.pictureBox1.Image = img;
 		}
 
@@ -41,7 +41,7 @@ namespace InvoiceUploader
 
 		#region Methods
 
-		private void Form1_Load(object sender, EventArgs e)
+		private void SaveInvoice_Load(object sender, EventArgs e)
 		{
 			this.SetImage(this.pictureBox1);
 		}
@@ -55,7 +55,7 @@ namespace InvoiceUploader
 		private void FormSaveButton_Click(object sender, EventArgs e)
 		{
 			// enforce invoice constraints.
-			string selectedVal = this.EvreroIders.SelectedItem.ToString();
+			string selectedVal = this.EvreroIdComboBox.SelectedItem.ToString();
 			string[] parts = selectedVal.Split(' ');
 
 			if (this.InvoiceRadioButton.Checked)

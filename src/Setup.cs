@@ -15,7 +15,7 @@ namespace InvoiceUploader
 
         private FolderBrowserDialog folderBrowserDialog1;
         private TextBox archivePath;
-        private CheckBox checkBox2;
+        private CheckBox MonitorCheckBox;
         private CheckBox DelOnSuc;
         private Button EvreroIdStuff;
         private Button FormCancelButton;
@@ -84,7 +84,7 @@ namespace InvoiceUploader
             ResetImagePathButton = new Button();
             label3 = new Label();
             EvreroIdStuff = new Button();
-            checkBox2 = new CheckBox();
+            MonitorCheckBox = new CheckBox();
             label4 = new Label();
             ResetArchiveButton = new Button();
             archivePath = new TextBox();
@@ -130,15 +130,15 @@ namespace InvoiceUploader
             EvreroIdStuff.Text = "Configure Evrero Ids";
             EvreroIdStuff.UseVisualStyleBackColor = true;
             EvreroIdStuff.Click += new EventHandler(EvreroIdStuff_Click);
-            checkBox2.AutoSize = true;
-            checkBox2.Checked = true;
-            checkBox2.CheckState = CheckState.Checked;
-            checkBox2.Location = new Point(326, 75);
-            checkBox2.Name = "checkBox2";
-            checkBox2.Size = new Size(61, 17);
-            checkBox2.TabIndex = 5;
-            checkBox2.Text = "Monitor";
-            checkBox2.UseVisualStyleBackColor = true;
+            MonitorCheckBox.AutoSize = true;
+            MonitorCheckBox.Checked = true;
+            MonitorCheckBox.CheckState = CheckState.Checked;
+            MonitorCheckBox.Location = new Point(326, 75);
+            MonitorCheckBox.Name = "MonitorCheckBox";
+            MonitorCheckBox.Size = new Size(61, 17);
+            MonitorCheckBox.TabIndex = 5;
+            MonitorCheckBox.Text = "Monitor";
+            MonitorCheckBox.UseVisualStyleBackColor = true;
             label4.AutoSize = true;
             label4.Location = new Point(44, 105);
             label4.Name = "label4";
@@ -175,7 +175,7 @@ namespace InvoiceUploader
             Controls.Add(label4);
             Controls.Add(archivePath);
             Controls.Add(DelOnSuc);
-            Controls.Add(checkBox2);
+            Controls.Add(MonitorCheckBox);
             Controls.Add(EvreroIdStuff);
             Controls.Add(label3);
             Controls.Add(ResetImagePathButton);
@@ -221,8 +221,7 @@ namespace InvoiceUploader
             Settings st = new Settings();
             st.Path = this.imagePath.Text;
             st.ArchivePath = this.archivePath.Text;
-            // checkBox2 is the "Monitor" box.
-            st.MonitorFolder = this.checkBox2.Checked;
+            st.MonitorFolder = this.MonitorCheckBox.Checked;
             st.DeleteOnSuccess = this.DelOnSuc.Checked;
 
         }
@@ -232,7 +231,7 @@ namespace InvoiceUploader
             Settings st = new Settings();
             this.imagePath.Text = st.Path;
             this.archivePath.Text = st.ArchivePath;
-            this.checkBox2.Checked = st.MonitorFolder;
+            this.MonitorCheckBox.Checked = st.MonitorFolder;
             this.DelOnSuc.Checked = st.DeleteOnSuccess;
         }
 

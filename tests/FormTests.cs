@@ -52,10 +52,10 @@ namespace InvoiceUploader.Tests
                 setup.Show();
                 Assert.Equal(ScanFolder, Ui.Find<TextBox>(setup, "imagePath").Text);
                 Assert.Equal(ArchiveFolder, Ui.Find<TextBox>(setup, "archivePath").Text);
-                Assert.False(Ui.Find<CheckBox>(setup, "checkBox2").Checked);
+                Assert.False(Ui.Find<CheckBox>(setup, "MonitorCheckBox").Checked);
                 Assert.True(Ui.Find<CheckBox>(setup, "DelOnSuc").Checked);
 
-                Ui.Find<CheckBox>(setup, "checkBox2").Checked = true;
+                Ui.Find<CheckBox>(setup, "MonitorCheckBox").Checked = true;
                 Ui.Find<TextBox>(setup, "archivePath").Text = "elsewhere";
                 Ui.Find<Button>(setup, "FormCancelButton").PerformClick();
                 Assert.Equal("False", Get("Monitor"));
@@ -195,7 +195,7 @@ namespace InvoiceUploader.Tests
                 {
                     var dialog = new SaveInvoice(image, new Uploader(path, null));
                     dialog.Show();
-                    store = Ui.Find<ComboBox>(dialog, "EvreroIders");
+                    store = Ui.Find<ComboBox>(dialog, "EvreroIdComboBox");
                     return dialog;
                 }
 
