@@ -542,15 +542,15 @@ namespace InvoiceUploader
         /// </summary>
         private void FileChange(object sender, FileSystemEventArgs e)
         {
-            int Tries = 0;
-            while (Tries < 60)
+            int tries = 0;
+            while (tries < 60)
             {
                 if (IsFileReady(e.FullPath))
                 {
                     break;
                 }
                 System.Threading.Thread.Sleep(1);
-                Tries++;
+                tries++;
             }
 
             // Invoke is needed because AddFilesToQueue touches controls and the UI timer.
@@ -561,7 +561,7 @@ namespace InvoiceUploader
         {
             var assembly = System.Reflection.Assembly.GetExecutingAssembly();
             var fileVersionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(assembly.Location);
-            var ApplicationVersion = fileVersionInfo.FileVersion;
+            var applicationVersion = fileVersionInfo.FileVersion;
 
             // The queues, counter and lock must exist before the workers start, because each
             // Consumer keeps these same instances.
@@ -607,7 +607,7 @@ namespace InvoiceUploader
                 watchFolder.EnableRaisingEvents = true;
             }
 
-            Text = "Invoice Uploader: v" + ApplicationVersion;
+            Text = "Invoice Uploader: v" + applicationVersion;
             CurrentStatus.Text = "";
         }
 

@@ -247,8 +247,7 @@ namespace InvoiceUploader
                 var memoryStream = new MemoryStream();
                 var image = Image.FromFile(Path);
                 image.Save(memoryStream, ImageFormat.Jpeg);
-                var theBytes = memoryStream.ToArray();
-                var base64 = Convert.ToBase64String(theBytes);
+                var base64 = Convert.ToBase64String(memoryStream.ToArray());
                 image.Dispose();
                 var srv = new com.epartconnection.srv.Service1();
 
