@@ -156,17 +156,9 @@ namespace InvoiceUploader.Tests
             Set("EvreroStores", "Main=S1+");
         }
 
-        protected static void Set(string name, string value)
-        {
-            using (var key = Registry.CurrentUser.CreateSubKey(Key))
-                key.SetValue(name, value);
-        }
+        protected static void Set(string name, string value) => Reg.set(name, value);
 
-        protected static string Get(string name)
-        {
-            using (var key = Registry.CurrentUser.CreateSubKey(Key))
-                return (string)key.GetValue(name);
-        }
+        protected static string Get(string name) => Reg.get(name, null);
 
         public void Dispose()
         {
